@@ -1,0 +1,176 @@
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using VoxelBusters.NativePlugins.Internal;
+using VoxelBusters.Utility;
+
+namespace Branovia.BitcoinDealer.Library.Common
+{
+    /// <summary>
+    /// Used for sign in game local user.
+    /// </summary>
+    public class ServicesHelper : MonoBehaviour
+    {
+        #region Delegates
+
+        public delegate void OperationCompletedHandler(bool success);
+
+        public delegate void SignInChangeHandler(bool signed);
+
+        #endregion
+        OperationCompletedHandler _operationCompletedHandler;
+
+        #region Fields
+
+        bool _available = false;
+        bool _initialized = false;
+
+        #endregion
+
+        public event SignInChangeHandler OnSignInChanged;
+
+        private void OnEnable() {
+            _available = NPBinding.GameServices.IsAvailable();
+        }
+
+        #region Public methods
+
+        public bool IsSignedInServices() {
+            return _available && NPBinding.GameServices.LocalUser.IsAuthenticated;
+        }
+
+        public void SignInServices(OperationCompletedHandler completedHandler) {
+            if (!_available) {
+                completedHandler(false);
+                return;
+            }
+            if (NPBinding.GameServices.LocalUser.IsAuthenticated) {
+                OnSignInChanged.Invoke(true);
+                completedHandler(true);
+            } else {
+
+                NPBinding.GameServices.LocalUser.Authenticate((success, error) => {
+
+                    if (success)
+                            {
+                        OnSignInChanged.Invoke(true);
+                    }
+                    completedHandler(success);
+                    Debug.Log("[ServiceHelper] SignInServices : success='" + success + "'; error='" + error + "'");
+                });
+            }
+        }
+
+        public void SignOutServices(OperationCompletedHandler completedHandler)
+        {
+            if (!_available) {
+                completedHandler(false);
+                return;
+            }
+            if (!NPBinding.GameServices.LocalUser.IsAuthenticated) {
+                OnSignInChanged.Invoke(false);
+                completedHandler(true);
+                return;
+            }
+
+            NPBinding.GameServices.LocalUser.SignOut((success, error) => {
+
+                    if (success)
+                            {
+                        OnSignInChanged.Invoke(false);
+                    }
+                    completedHandler(success);
+                    Debug.Log("[ServiceHelper] SignOutServices : success='" + success + "'; error='" + error + "'");
+            });
+        }
+
+        public void ShowAchevs(OperationCompletedHandler completedHandler) {
+            if (!_available)
+            {
+                completedHandler(false);
+                return;
+            }
+            if (!IsSignedInServices())
+            {
+                SignInServices((success) => {
+                    if (success)
+                    {
+                        ShowAchevs(completedHandler);
+                    }
+                    else
+                    {
+                        completedHandler(false);
+                    }
+                });
+            }
+            else
+            {
+                NPBinding.GameServices.ShowAchievementsUI((error) => {
+                    completedHandler (string.IsNullOrEmpty(error));
+                    Debug.Log("[ServiceHelper] ShowAchevs : error='" + error + "'");
+                });
+            }
+        }
+
+        public void ShowLeaderbord(string leaderboardId, OperationCompletedHandler completedHandler) {
+            if (!_available)
+            {
+                completedHandler(false);
+                return;
+            }
+            if (!IsSignedInServices())
+            {
+                SignInServices((success) => {
+                    if (success)
+                    {
+                        ShowLeaderbord(leaderboardId, completedHandler);
+                    }
+                    else
+                    {
+                        completedHandler(false);
+                    }
+                });
+            }
+            else
+            {
+                NPBinding.GameServices.ShowLeaderboardUIWithGlobalID(leaderboardId, eLeaderboardTimeScope.ALL_TIME, (error) => {
+                    completedHandler(string.IsNullOrEmpty(error));
+                    Debug.Log("[ServiceHelper] ShowLeaderbord : error='" + error + "'");
+                });
+            }
+        }
+
+        public void SendScore(string leaderboardId, long value){
+
+            if (!_available) {
+                return;
+            }
+            NPBinding.GameServices.ReportScoreWithGlobalID(leaderboardId, value, (success, error) => {
+                Debug.Log("[ServiceHelper] SendCoins : success='" + success + "'; error='" + error + "'");
+            });
+        }
+
+        public void SendAchiev(string achievId) {
+            SendAchiev(achievId, 1);
+        }
+
+        public void SendAchiev(string achievId, long value) {
+
+            if(!_available || !IsSignedInServices()) {
+                return ;
+            }
+            Debug.Log("[ServicesHelper] SendUpAchiev : id='" + achievId + "'; v=" + value + "; sv=" + value + "; sc=" + NPBinding.GameServices.GetNoOfStepsForCompletingAchievement(achievId));
+            int _need = NPBinding.GameServices.GetNoOfStepsForCompletingAchievement(achievId);
+            double _percent = ((double)value / (double)_need) * 100;
+            if (_percent > 100)
+            {
+                _percent = 100;
+            }
+            NPBinding.GameServices.ReportProgressWithGlobalID(achievId, _percent, (success, error) => {
+                Debug.Log("[ServicesHelper] SendAchiev: success='" + success + "'; error='" + error + "'");
+            });
+        }
+
+        #endregion
+    }
+
+}

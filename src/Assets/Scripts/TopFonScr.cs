@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TopFonScr : MonoBehaviour
+{
+    [Header("Data is changed programmatically")]
+    public int fonNum;
+}
