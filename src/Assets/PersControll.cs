@@ -450,7 +450,7 @@ public class PersControll : MonoBehaviour
 							transform.position = new Vector2 (-(GD.scW / 2 - currentMaxPosX.x) + persRadius - persRadius / 4, transform.position.y);
 						}
 						targetPositionX = transform.position.x;
-						if (persAnimState != "game_abrasion_left" && persAnimState == "game_falling") {
+						if (persAnimState != "game_abrasion_left" && persTargetAnimState == "game_falling") {
 							persTargetAnimState = "game_abrasion_left";
 						}
 					}else{
@@ -467,7 +467,7 @@ public class PersControll : MonoBehaviour
 							transform.position = new Vector2 ((GD.scW / 2 - currentMaxPosX.y) - persRadius + persRadius / 4, transform.position.y);
 						}
 						targetPositionX = transform.position.x;
-						if (persAnimState != "game_abrasion_right" && persAnimState == "game_falling") {
+						if (persAnimState != "game_abrasion_right" && persTargetAnimState == "game_falling") {
 							persTargetAnimState = "game_abrasion_right";
 						}
 					}else{
