@@ -287,7 +287,9 @@ public class Scene
 			+ "/" + props[5].GetComponent<Image>().sprite.name + "/" + props[6].GetComponent<Image>().sprite.name;
 	}
 
-	public string State() => string.Format("t={0:0.00} x={1:0} y={2:0} speed={3:0} hp={4} anim={5} hint={6} points={7} record={8} gold={9} ads={10} item={11} settings={12} fps=\"{13}\"",
+	public string Screen() => game.uiObjects[1].activeSelf ? "end:" + Text(2) : game.uiObjects[28].activeSelf ? "run" : "menu";
+
+	public string State() => string.Format("{14} t={0:0.00} x={1:0} y={2:0} speed={3:0} hp={4} anim={5} hint={6} points={7} record={8} gold={9} ads={10} item={11} settings={12} fps=\"{13}\"",
 		Time.time, pers.transform.position.x, pers.transform.position.y, pers.persCurrentSpeed, Text(4), pers.persAnimState, Hint(),
-		Text(5), Text(6), Text(3), game.uiObjects[7].activeSelf ? "on" : "off", ShopItem(), Settings(), string.Join(" ", GUI.labels));
+		Text(5), Text(6), Text(3), game.uiObjects[7].activeSelf ? "on" : "off", ShopItem(), Settings(), string.Join(" ", GUI.labels), Screen());
 }

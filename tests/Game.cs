@@ -27,6 +27,8 @@ public static class Game
 		NPBinding.Billing = new Billing();
 		Input.touches = new Touch[0];
 		Input.acceleration = Vector3.zero;
+		Screen.width = 720;
+		Screen.height = 1280;
 		saved?.Invoke();
 		Scene scene = Scene.Build();
 		scene.Wait(Scene.FrameTime);

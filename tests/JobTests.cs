@@ -16,8 +16,6 @@ public class JobTests
 			Screen.height = 1920;
 			File.WriteAllLines(PlayerPrefs.path, new[] { "FlyOrDieSaveData00=1", "goldSumm=42", "pointsRec=7", "curLang=1", "useHelp_0=1" });
 		});
-		Screen.width = 720;
-		Screen.height = 1280;
 		Assert.Equal(1.5f, GD.coefW);
 		Assert.Equal(720, GD.scW);
 		Assert.Equal(640, Camera.main.orthographicSize);
@@ -356,8 +354,11 @@ public class MoreJobTests
 		Assert.True(done);
 		Assert.False(helper.IsSignedInServices());
 		scene = Game.Start();
+		helper = Camera.main.GetComponent<Branovia.BitcoinDealer.Library.Common.ServicesHelper>();
+		helper.SignOutServices(success => done = success);
+		Assert.True(scene.Click("achievements"));
+		Assert.True(helper.IsSignedInServices());
 		Assert.True(scene.Click("leaderboard"));
-		Assert.True(NPBinding.GameServices.LocalUser.IsAuthenticated);
 
 		scene = Game.Start(() => NPBinding.GameServices.available = false);
 		Assert.False(NPBinding.GameServices.LocalUser.IsAuthenticated);
