@@ -15,12 +15,14 @@ public static class Game
 {
 	// GD as the game starts, taken before any test changes it.
 	static readonly Dictionary<FieldInfo, object> firstData = typeof(GD).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-		.ToDictionary(field => field, field => field.GetValue(null) is List<long> list ? new List<long>(list) : field.GetValue(null));
+		.ToDictionary(field => field, field => Copy(field.GetValue(null)));
+
+	static object Copy(object value) => value is List<long> list ? new List<long>(list) : value is Array array ? array.Clone() : value;
 
 	public static Scene Start(Action saved = null)
 	{
 		foreach (var pair in firstData) {
-			pair.Key.SetValue(null, pair.Value is List<long> list ? new List<long>(list) : pair.Value is Array array ? array.Clone() : pair.Value);
+			pair.Key.SetValue(null, Copy(pair.Value));
 		}
 		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "flyordie-" + Guid.NewGuid() + ".txt");
 		NPBinding.GameServices = new GameServices();
