@@ -16,7 +16,6 @@ public class Scene
 	public ShopScr shop;
 	public Coin coin;
 	public readonly List<Button> buttons = new List<Button>();
-	GameObject canvas;
 
 	public static Scene Build()
 	{
@@ -97,7 +96,7 @@ public class Scene
 
 	void CreateUI()
 	{
-		canvas = new GameObject("Canvas", typeof(RectTransform));
+		var canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.transform.position = new Vector3(GD.sW / 2, GD.sH / 2);
 		canvas.transform.localScale = new Vector3(GD.coefW, GD.coefW, 1);
 		string[] names = { "menu", "end", "endTitle", "gold", "hp", "points", "record", "banner", "helpBrake", "helpSpeedUp", "helpSwipe", "helpTilt" };

@@ -81,7 +81,7 @@ public class GameControll : MonoBehaviour
 				}
 			}
 		}
-		if (inGame && pers.persCurrentSpeed > 0 && !pers.persDeath && !helpPause) {
+		if (pers.persCurrentSpeed > 0 && !pers.persDeath && !helpPause) {
 			//a stage is one screen height of fall
 			stageDis += pers.persCurrentSpeed * Time.deltaTime;
 			if (stageDis >= GD.scH) {
