@@ -26,12 +26,12 @@ public class SaveGameScr : MonoBehaviour
         }
         PlayerPrefs.SetInt("goldSumm", (int)GD.goldSumm);
         PlayerPrefs.SetInt("pointsRec", (int)GD.pointsRec);
-        PlayerPrefs.SetInt("curPers", (int)GD.curPers);
-        PlayerPrefs.SetInt("curLang", (int)GD.curLang);
-        PlayerPrefs.SetInt("sndOff", (int)GD.sndOff);
-        PlayerPrefs.SetInt("musOff", (int)GD.musOff);
-        PlayerPrefs.SetInt("accelOff", (int)GD.accelOff);
-        PlayerPrefs.SetInt("addOff", (int)GD.addOff);
+        PlayerPrefs.SetInt("curPers", GD.curPers);
+        PlayerPrefs.SetInt("curLang", GD.curLang);
+        PlayerPrefs.SetInt("sndOff", GD.sndOff);
+        PlayerPrefs.SetInt("musOff", GD.musOff);
+        PlayerPrefs.SetInt("accelOff", GD.accelOff);
+        PlayerPrefs.SetInt("addOff", GD.addOff);
         PlayerPrefs.Save();
     }
 

@@ -160,7 +160,7 @@ namespace Branovia.BitcoinDealer.Library.Common
             }
             Debug.Log("[ServicesHelper] SendUpAchiev : id='" + achievId + "'; v=" + value + "; sv=" + value + "; sc=" + NPBinding.GameServices.GetNoOfStepsForCompletingAchievement(achievId));
             int _need = NPBinding.GameServices.GetNoOfStepsForCompletingAchievement(achievId);
-            double _percent = ((double)value / (double)_need) * 100;
+            double _percent = ((double)value / _need) * 100;
             if (_percent > 100)
             {
                 _percent = 100;
