@@ -235,7 +235,7 @@ public class Scene
 		for (int i = 0; i <= 6; i++) {
 			var phase = i == 0 ? TouchPhase.Began : i == 6 ? TouchPhase.Ended : TouchPhase.Moved;
 			float part = System.Math.Min(i, 5) / 5f;
-			Input.touches = new[] { new Touch { phase = phase, tapCount = 1, position = new Vector2(start.x + dx * part, start.y + dy * part) } };
+			Input.touches = new[] { new Touch { phase = phase, position = new Vector2(start.x + dx * part, start.y + dy * part) } };
 			Wait(FrameTime);
 		}
 		Input.touches = new Touch[0];

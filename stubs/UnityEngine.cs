@@ -197,7 +197,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId, tapCount;
+		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}

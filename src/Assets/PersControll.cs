@@ -517,7 +517,6 @@ public class PersControll : MonoBehaviour
 		foreach (Touch touch in Input.touches)
 		{
 			Vector2 fingerPos = touch.position;
-			int tapCount = touch.tapCount;
 			
 			if (touch.phase == TouchPhase.Began) //if you touch the screen
 			{
@@ -526,8 +525,7 @@ public class PersControll : MonoBehaviour
 			}
 			else if (touch.fingerId >= 0)
 			{
-				Vector2 endTouchPosition = fingerPos;
-				Vector2 distanceToSwipe = endTouchPosition - StartPos;
+				Vector2 distanceToSwipe = fingerPos - StartPos;
 				
 				if ((touch.phase == TouchPhase.Stationary ||
 				    touch.phase == TouchPhase.Moved))

@@ -130,14 +130,13 @@ public class ShopScr : MonoBehaviour
         }
     }
     public void MoveToClosestItem(){
-        float moveCoef = movePer;
         float calcPer;
         if(scrollMoveDir == 1){
             calcPer = 0;
             targetShopItem = 0;
             while(shopScrollRect.horizontalNormalizedPosition > calcPer){
                 targetShopItem++;
-                calcPer += moveCoef;
+                calcPer += movePer;
             }
             if(targetShopItem > numItems - 1){
                 targetShopItem = numItems - 1;
@@ -150,7 +149,7 @@ public class ShopScr : MonoBehaviour
             targetShopItem = numItems - 1;
             while(shopScrollRect.horizontalNormalizedPosition < calcPer){
                 targetShopItem--;
-                calcPer -= moveCoef;
+                calcPer -= movePer;
             }
             if(targetShopItem < 0){
                 targetShopItem = 0;
