@@ -111,7 +111,7 @@ public class PersControll : MonoBehaviour
 			coefAccelSpeedChangeY = persBaseTargetSpeed / accelSpeedChangeY;
 			startCloud.transform.position = new Vector2(startCloud.transform.position.x, startPosY * GD.coefHW);
 			startDesk.transform.position = new Vector2(startDesk.transform.position.x, 80 + startPosY * GD.coefHW);
-			audioScr = (Camera.main).GetComponent<Audio>();
+			audioScr = Camera.main.GetComponent<Audio>();
 			aWall = GetComponent<AudioSource>();
 		}
 		//загружаем параметры персонажа
@@ -374,10 +374,10 @@ public class PersControll : MonoBehaviour
 							currentMaxPosX.x = targetMaxPosX.x;
 						}
 						//ловушка для левой стороны
-						if ((Camera.main).GetComponent<MoveCamera>().trapFon != null) {
-							trapFon = (Camera.main).GetComponent<MoveCamera>().trapFon;
+						if (Camera.main.GetComponent<MoveCamera>().trapFon != null) {
+							trapFon = Camera.main.GetComponent<MoveCamera>().trapFon;
 							if ((persCenterObject.position.x + GD.scHalfW - targetMaxPosX.x - persRadius) < 0) {
-								if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - (Camera.main).GetComponent<MoveCamera> ().trapFonDisY) {
+								if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - Camera.main.GetComponent<MoveCamera> ().trapFonDisY) {
 									if (targetMaxPosX.x - (persCenterObject.position.x + GD.scHalfW) <= persRadius) {
 										damageArea = 0.2f;
 									} else {
@@ -393,7 +393,7 @@ public class PersControll : MonoBehaviour
 										targetPositionX = transform.position.x;
 									}
 									if (persHP <= 0) {
-										transform.position = new Vector2 (transform.position.x, trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - (Camera.main).GetComponent<MoveCamera> ().trapFonDisY);
+										transform.position = new Vector2 (transform.position.x, trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - Camera.main.GetComponent<MoveCamera> ().trapFonDisY);
 									}
 								}
 							}
@@ -411,10 +411,10 @@ public class PersControll : MonoBehaviour
 							currentMaxPosX.y = targetMaxPosX.y;
 						}
 						//ловушка для правой стороны
-						if ((Camera.main).GetComponent<MoveCamera>().trapFon != null && (Camera.main).GetComponent<MoveCamera>().trapFonNum == 12) {
-							trapFon = (Camera.main).GetComponent<MoveCamera>().trapFon;
+						if (Camera.main.GetComponent<MoveCamera>().trapFon != null && Camera.main.GetComponent<MoveCamera>().trapFonNum == 12) {
+							trapFon = Camera.main.GetComponent<MoveCamera>().trapFon;
 							if ((GD.scHalfW - (persCenterObject.position.x + targetMaxPosX.y + persRadius)) < 0) {
-								if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - (Camera.main).GetComponent<MoveCamera> ().trapFonDisY) {
+								if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - Camera.main.GetComponent<MoveCamera> ().trapFonDisY) {
 									if (targetMaxPosX.y - (GD.scHalfW - persCenterObject.position.x) <= persRadius) {
 										damageArea = 0.2f;
 									} else {
@@ -430,10 +430,10 @@ public class PersControll : MonoBehaviour
 										targetPositionX = transform.position.x;
 									}
 									if (persHP <= 0) {
-										transform.position = new Vector2 (transform.position.x, trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - (Camera.main).GetComponent<MoveCamera> ().trapFonDisY);
+										transform.position = new Vector2 (transform.position.x, trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - Camera.main.GetComponent<MoveCamera> ().trapFonDisY);
 									}
 								}
-							} else if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - (Camera.main).GetComponent<MoveCamera> ().trapFonDisY) {
+							} else if (persCenterObject.position.y - persRadius <= trapFon.position.y + trapFon.GetComponent<SpriteRenderer> ().sprite.bounds.size.y / 2 - Camera.main.GetComponent<MoveCamera> ().trapFonDisY) {
 								currentMaxPosX.y = targetMaxPosX.y;
 							}
 						} //конец ловушки для правой стороны
@@ -722,7 +722,7 @@ public class PersControll : MonoBehaviour
 			trackEntry = sAnim.AnimationState.SetAnimation(0, persTargetAnimState, false);
 			trackEntry.trackTime = 0.23f;
 			persAnimHoleStart = true;
-			switch ((Camera.main).GetComponent<MoveCamera> ().currentFon) {
+			switch (Camera.main.GetComponent<MoveCamera> ().currentFon) {
 			case 1:
 				audioScr.PlaySnd (14, false);
 				break;
@@ -744,7 +744,7 @@ public class PersControll : MonoBehaviour
 			trackEntry = sAnim.AnimationState.SetAnimation(0, persTargetAnimState, false);
 			trackEntry.trackTime = 0.23f;
 			persAnimHoleStart = true;
-			switch ((Camera.main).GetComponent<MoveCamera> ().currentFon) {
+			switch (Camera.main.GetComponent<MoveCamera> ().currentFon) {
 			case 1:
 				audioScr.PlaySnd (14, false);
 				break;
