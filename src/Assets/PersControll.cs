@@ -91,7 +91,7 @@ public class PersControll : MonoBehaviour
 	private float persScale;//размер перса
 	private float targetPersRotation;//целевой угол поворота перса
 	private float currentPersRotation;//текущий угол поворота перса
-	private bool sartAccelFix;//фикс первоначального ускорения
+	private bool startAccelFix;//фикс первоначального ускорения
 	private float calculatedAccelSpeedChangeY;//расчетное accelSpeedChangeY
 	private float coefAccelSpeedChangeY;//коэффициент используемый в проп замедление/ускорение
 	private float timerForHelp;//таймер для помощи
@@ -155,7 +155,7 @@ public class PersControll : MonoBehaviour
 		gameObject.SetActive(true);
 		currentPersRotation = 0;
 		targetPersRotation = 0;
-		sartAccelFix = true;
+		startAccelFix = true;
 		transform.eulerAngles = Vector3.zero;
 		//ставим таймер помощи
 		if (GD.useHelp [0] == 0) {
@@ -337,9 +337,9 @@ public class PersControll : MonoBehaviour
 					persCurrentSpeed = Mathf.Lerp (persCurrentSpeed, persTargetSpeed+persSpeedUpPerCU, curPersAccel * Time.deltaTime);
 					if (useSwipeY){
 						transform.position = new Vector2(transform.position.x, transform.position.y-persPosYFix);
-						if(persPosYFix ==0 && persCurrentSpeed > persBaseTargetSpeed && sartAccelFix){
+						if(persPosYFix ==0 && persCurrentSpeed > persBaseTargetSpeed && startAccelFix){
 							persCurrentSpeed = persBaseTargetSpeed;
-							sartAccelFix = false;
+							startAccelFix = false;
 						}
 						if(accelSCYProportional){
 							calculatedAccelSpeedChangeY = persBaseTargetSpeed/coefAccelSpeedChangeY;
@@ -784,7 +784,7 @@ public class PersControll : MonoBehaviour
 		}
 		persAnimState = persTargetAnimState;
 	}
-	public void PersChangeHP(float num,string str = ""){
+	public void PersChangeHP(float num,string deathAnim = ""){
 		if(persDeath && num <= 0)
 			return;
 		persHP = persHP+num;
@@ -800,10 +800,10 @@ public class PersControll : MonoBehaviour
 
 				if (!persDeath) {
 					persDeath = true;
-					if (str == string.Empty) {
-						str = "game_zilch";
+					if (deathAnim == string.Empty) {
+						deathAnim = "game_zilch";
 					}
-					persTargetAnimState = str;
+					persTargetAnimState = deathAnim;
 				}
 				particlePers.Stop ();
 				game.uiObjects [28].SetActive (false);

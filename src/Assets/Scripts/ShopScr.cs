@@ -60,14 +60,14 @@ public class ShopScr : MonoBehaviour
         canvCoefY = cc;
         float itemWidth = itemPref.GetComponent<RectTransform>().sizeDelta.x * itemPref.GetComponent<RectTransform>().localScale.x * canvCoefY;
         float posX = (GD.sW - itemWidth)/ 2;
-        float posY = 0;
+        float itemSpace = 0;
         float fullWidth = 0;
         shopScrollRect = this.GetComponent<ScrollRect>();
         shopScrollRect.onValueChanged.AddListener(ScrollChangeValue);
         numItems = itemCont.transform.childCount;
         for(uI = 0; uI < numItems; uI++){
             item = itemCont.transform.GetChild(uI);
-            float itemPos = posX + itemWidth / 2 + (posY + itemWidth) * uI;
+            float itemPos = posX + itemWidth / 2 + (itemSpace + itemWidth) * uI;
             item.position = new Vector2(itemPos, item.position.y);
             if(uI == itemCont.transform.childCount - 1){
                 fullWidth = (item.position.x + itemWidth / 2 + posX) / canvCoefY;
