@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-// The rules that the jobs rest on.
+// The rules that the run, the hints, the services and the shop rest on.
 public class RuleTests
 {
 	[Theory]
